@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Flag : MonoBehaviour
+{
+    public int lvl;
+
+    public void SetLevel(int lvl)
+    {
+        this.lvl = lvl;
+    }
+}
