@@ -41,10 +41,11 @@ public static class Program
         return gamePlay;
     }
 
-    // The generator's children and theirs: the track's boxes in order, flags, pickups and traps.
-    public static List<Transform> Parts(BoxGenerator generator)
+    // The T components of the generator's children and theirs: the track's boxes in order, flags,
+    // pickups and traps.
+    public static List<T> Parts<T>(BoxGenerator generator)
     {
-        return generator.transform.Cast<Transform>().SelectMany(t => t.Cast<Transform>().Prepend(t)).ToList();
+        return generator.transform.Cast<Transform>().SelectMany(t => t.Cast<Transform>().Prepend(t)).Select(t => t.GetComponent<T>()).Where(c => c != null).ToList();
     }
 
     static int Main(string[] args)
@@ -53,8 +54,9 @@ public static class Program
         if (args.Length == 0 || !int.TryParse(args[0], out int players) || players < 1 || players > 2)
             return Usage();
         BoxGenerator generator = BuildScene(players).boxGenerator;
-        List<Transform> parts = Parts(generator);
-        List<Box> boxes = parts.Select(t => t.GetComponent<Box>()).Where(b => b).ToList();
+        List<Transform> parts = Parts<Transform>(generator);
+        List<Box> boxes = Parts<Box>(generator);
+        List<Flag> flags = Parts<Flag>(generator);
         if (ids.Any(id => id < 0 || id >= boxes.Count))
             return Usage();
 
@@ -65,8 +67,7 @@ public static class Program
             foreach (Box box in stage)
             {
                 Console.Write($"  box {box.id} at {(Vector2)box.transform.position} size {(Vector2)box.transform.localScale}{(box.floating ? " floating" : "")}");
-                Flag flag = parts.Select(t => t.GetComponent<Flag>()).FirstOrDefault(f => f && f.lvl == box.lvl);
-                Console.WriteLine(box.isCheckPoint ? $" checkpoint \"{box.text.text}\", flag {(flag.gameObject.activeSelf ? "shown" : "hidden")}" : "");
+                Console.WriteLine(box.isCheckPoint ? $" checkpoint \"{box.text.text}\", flag {(flags.First(f => f.lvl == box.lvl).gameObject.activeSelf ? "shown" : "hidden")}" : "");
             }
         }
         foreach (Transform t in parts.Where(t => t.gameObject.name == "Food" || t.gameObject.name.EndsWith("Eat")))

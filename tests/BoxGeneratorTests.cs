@@ -12,21 +12,17 @@ public class BoxGeneratorTests
         return Program.BuildScene(players).boxGenerator;
     }
 
-    static List<T> Parts<T>(BoxGenerator generator)
-    {
-        return Program.Parts(generator).Select(t => t.GetComponent<T>()).Where(c => c != null).ToList();
-    }
-
     static List<Transform> Named(BoxGenerator generator, string name)
     {
-        return Program.Parts(generator).Where(t => t.gameObject.name.StartsWith(name)).ToList();
+        return Program.Parts<Transform>(generator).Where(t => t.gameObject.name.StartsWith(name)).ToList();
     }
 
     [Fact]
     public void CreateMapBuildsTheStages()
     {
         BoxGenerator generator = StartGame(1, 0);
-        List<Box> boxes = Parts<Box>(generator);
+        List<Box> boxes = Program.Parts<Box>(generator);
+        List<Flag> flags = Program.Parts<Flag>(generator);
         Assert.Equal(generator.levelAmount + 1, generator.levelBox.Count);
         for (int n = 1; n <= generator.levelAmount; n++)
         {
@@ -36,7 +32,7 @@ public class BoxGeneratorTests
             Assert.True(generator.levelBox[n].isCheckPoint && generator.levelBox[n].text.gameObject.activeSelf);
             Assert.Equal(n.ToString(), generator.levelBox[n].text.text);
             Assert.Equal(n < 3 ? 0 : 1, stage.Count(b => b.floating));
-            Assert.Contains(Parts<Flag>(generator), f => f.lvl == n && f.transform.position.x == stage.Last().transform.position.x);
+            Assert.Contains(flags, f => f.lvl == n && f.transform.position.x == stage.Last().transform.position.x);
         }
         Assert.True(boxes.First(b => b.lvl == 3).floating);
         for (int i = 0; i < boxes.Count; i++)
@@ -53,7 +49,7 @@ public class BoxGeneratorTests
     public void PickupsOnlyBeyondTheSavedStageAndTrapsAttached()
     {
         BoxGenerator generator = StartGame(1, 0);
-        Assert.Equal(8, Parts<Food>(generator).Count);
+        Assert.Equal(8, Program.Parts<Food>(generator).Count);
         Assert.Single(Named(generator, "ChongChongEat"));
         Assert.Single(Named(generator, "BongBayEat"));
         foreach (Transform trap in Named(generator, "Trap"))
@@ -68,7 +64,7 @@ public class BoxGeneratorTests
 
         generator = StartGame(1, 5);
         float lastSaved = generator.levelBox[5].transform.position.x;
-        Assert.All(Parts<Food>(generator), f => Assert.True(f.transform.position.x > lastSaved));
+        Assert.All(Program.Parts<Food>(generator), f => Assert.True(f.transform.position.x > lastSaved));
         Assert.Empty(Named(generator, "ChongChongEat"));
         Assert.Single(Named(generator, "BongBayEat"));
     }
@@ -77,12 +73,12 @@ public class BoxGeneratorTests
     public void FlagsFollowThePlayerCount()
     {
         BoxGenerator generator = StartGame(1, 0);
-        int parts = Program.Parts(generator).Count;
-        Assert.All(Parts<Flag>(generator), f => Assert.True(f.gameObject.activeSelf));
+        int parts = Program.Parts<Transform>(generator).Count;
+        Assert.All(Program.Parts<Flag>(generator), f => Assert.True(f.gameObject.activeSelf));
         GamePlay.Instance.playerCount = 2;
         generator.CreateMap();
-        Assert.All(Parts<Flag>(generator), f => Assert.False(f.gameObject.activeSelf));
-        Assert.Equal(parts, Program.Parts(generator).Count);
+        Assert.All(Program.Parts<Flag>(generator), f => Assert.False(f.gameObject.activeSelf));
+        Assert.Equal(parts, Program.Parts<Transform>(generator).Count);
         Assert.Equal(generator.levelAmount + 1, generator.levelBox.Count);
     }
 
@@ -91,7 +87,7 @@ public class BoxGeneratorTests
     {
         BoxGenerator generator = StartGame(1, 4);
         Assert.Same(generator.levelBox[4], generator.GetCurrentLevelBox());
-        generator.CheckPassedLevel(Parts<Box>(generator).First(b => b.lvl == 6));
+        generator.CheckPassedLevel(Program.Parts<Box>(generator).First(b => b.lvl == 6));
         Assert.Equal(5, PlayerPrefs.GetInt("CurrentLevel"));
         generator.CheckPassedLevel(generator.levelBox[7]);
         Assert.Equal(5, PlayerPrefs.GetInt("CurrentLevel"));
