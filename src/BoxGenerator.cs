@@ -132,8 +132,7 @@ public class BoxGenerator : MonoBehaviour
 
     public Vector2 GetBoxPos(int id)
     {
-        Box box = boxes[id];
-        return box.GetSafePos();
+        return boxes[id].GetSafePos();
     }
 
     void EnableFlags(bool enable)
